@@ -23,7 +23,7 @@ namespace ProxyChecker.View
             // Both fields are required; whitespace-only input counts as empty.
             if (string.IsNullOrWhiteSpace(tbSourceLink.Text) || string.IsNullOrWhiteSpace(tbRegEx.Text))
             {
-                MessageBox.Show(Resources.strError, Resources.addSourceError, MessageBoxButton.OKCancel, MessageBoxImage.Error);
+                MessageBox.Show(Properties.Resources.strError, Properties.Resources.addSourceError, MessageBoxButton.OKCancel, MessageBoxImage.Error);
                 return;
             }
 

@@ -319,7 +319,7 @@ namespace ProxyChecker.Models.checker
                 Timeout = TimeSpan.FromSeconds(value: 30)
             };
 
-            httpClient.DefaultRequestHeaders.UserAgent.ParseAdd(value: ProxiesData.sUserAgent);
+            httpClient.DefaultRequestHeaders.UserAgent.ParseAdd(ProxiesData.sUserAgent);
 
             return httpClient;
         }
