@@ -44,7 +44,7 @@ namespace ProxyChecker.Tests
             return Plugin.RunCommand(command, args);
         }
 
-        private sealed class Connector : IPluginConnector
+        protected sealed class Connector : IPluginConnector
         {
             public Connector(string scriptFolder) => ScriptFolder = scriptFolder;
 
