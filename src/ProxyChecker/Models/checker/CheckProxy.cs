@@ -311,12 +311,13 @@ namespace ProxyChecker.Models.checker
         private HttpClient get_httpclient(WebProxy proxy)
         {
             // The client owns its handler because disposeHandler is true, so disposing the client
-            // also releases the proxy connection. The 30 second timeout bounds each test request.
+            // also releases the proxy connection. The server timeout (iConnectTimeout) bounds each
+            // test request.
             var handler = new HttpClientHandler { Proxy = proxy };
 
             var httpClient = new HttpClient(handler, disposeHandler: true)
             {
-                Timeout = TimeSpan.FromSeconds(value: 30)
+                Timeout = TimeSpan.FromMilliseconds(value: ProxiesData.iConnectTimeout)
             };
 
             httpClient.DefaultRequestHeaders.UserAgent.ParseAdd(ProxiesData.sUserAgent);
@@ -652,7 +653,7 @@ namespace ProxyChecker.Models.checker
 
                     using (var httpClient = new HttpClient(handler: httphandler, disposeHandler: true))
                     {
-                        httpClient.Timeout = TimeSpan.FromSeconds(value: 30);
+                        httpClient.Timeout = TimeSpan.FromMilliseconds(value: ProxiesData.iProxyConnectTimeout);
 
                         await httpClient.GetAsync(requestUri: new Uri(uriString: "https://google.com/"), cancellationToken: token);
                     }

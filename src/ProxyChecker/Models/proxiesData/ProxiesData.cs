@@ -137,8 +137,9 @@ namespace ProxyChecker.Models.proxiesData
         }
 
         /// <summary>
-        /// Keeps the first proxy seen for each IP and rebuilds Proxies from those. NextProxiesStack
-        /// is not rebuilt, so duplicates already pushed there can still be handed out.
+        /// Keeps the first proxy seen for each IP and rebuilds Proxies from those; each dropped
+        /// duplicate is reported through RemoveProxyEvent. NextProxiesStack is not rebuilt, so
+        /// duplicates already pushed there can still be handed out.
         /// </summary>
         internal static void DedupeProxies()
         {
@@ -158,6 +159,8 @@ namespace ProxyChecker.Models.proxiesData
                     hash.Add(val);
                     Proxies.Add(val);
                 }
+                else
+                    toCallEvent.Add(val);
             }
 
             foreach (var val in toCallEvent)
