@@ -87,7 +87,10 @@ namespace Host
             }
         }
 
-        private sealed class Connector : IPluginConnector
+        /// <summary>
+        /// The connector the host hands to the plug-in: the script folder.
+        /// </summary>
+        public sealed class Connector : IPluginConnector
         {
             public Connector(string scriptFolder) => ScriptFolder = scriptFolder;
 

@@ -19,7 +19,7 @@ namespace ProxyChecker.Tests
             var plugin = container.GetExportedValues<PluginBase>().Single();
             Assert.Equal(25, container.GetExportedValues<Activity>().Count());
 
-            Assert.True(plugin.Init(new Connector(ScriptFolder)));
+            Assert.True(plugin.Init(new Host.Program.Connector(ScriptFolder)));
             Assert.Equal("Plgn_ProxyChecker", plugin.GetFullName("ru"));
             Assert.Equal(25, plugin.Commands.Select(x => x.Name).Distinct().Count());
 

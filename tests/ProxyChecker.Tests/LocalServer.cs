@@ -30,7 +30,7 @@ namespace ProxyChecker.Tests
 
         public static LocalServer Silent() => new LocalServer(null);
 
-        public string Url => "http://127.0.0.1:" + ((IPEndPoint)_listener.LocalEndpoint).Port + "/";
+        public string Url => "http://" + Address + "/";
 
         public string Address => "127.0.0.1:" + ((IPEndPoint)_listener.LocalEndpoint).Port;
 

@@ -4,7 +4,6 @@ using System.IO;
 using System.Threading.Tasks;
 using ProxyChecker.Models.proxiesData;
 using ProxyChecker.Properties;
-using XHE.Plugin;
 using Xunit;
 
 // ProxiesData and Settings are static: one test at a time.
@@ -28,7 +27,7 @@ namespace ProxyChecker.Tests
             ProxiesData.SetCheckSettingsFromProperties();
             ProxiesData.iQuality = 3;
             ProxiesData.dataClear();
-            Plugin.Init(new Connector(ScriptFolder));
+            Plugin.Init(new Host.Program.Connector(ScriptFolder));
         }
 
         public virtual void Dispose()
@@ -42,13 +41,6 @@ namespace ProxyChecker.Tests
             for (var i = 0; i < keysAndValues.Length; i += 2)
                 args.Add(keysAndValues[i], keysAndValues[i + 1]);
             return Plugin.RunCommand(command, args);
-        }
-
-        protected sealed class Connector : IPluginConnector
-        {
-            public Connector(string scriptFolder) => ScriptFolder = scriptFolder;
-
-            public string ScriptFolder { get; }
         }
     }
 }

@@ -40,7 +40,7 @@ namespace ProxyChecker.Tests
                 Plgn_ProxyChecker_Object._parserData.AddSource(page.Url, Pattern);
                 await Run("clear_proxy");
 
-                new Plgn_ProxyChecker_Object().Init(new Connector(ScriptFolder));
+                new Plgn_ProxyChecker_Object().Init(new Host.Program.Connector(ScriptFolder));
                 Assert.Equal(page.Url, Assert.Single(Plgn_ProxyChecker_Object._parserData._sourceList).Source);
                 Assert.Equal("2", await Run("get_count_proxy"));
             }
