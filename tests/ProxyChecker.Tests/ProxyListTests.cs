@@ -41,7 +41,7 @@ namespace ProxyChecker.Tests
         [Fact]
         public async Task AddProxiesFromUrlParsesAServedPage()
         {
-            using (var page = new LocalServer("<tr><td>192.0.2.1:8080</td></tr><tr><td>198.51.100.2:3128</td></tr>"))
+            using (var page = new LocalServer("<tr><td>192.0.2.1:8080</td></tr><tr><td>198.51.100.2:3128</td></tr>\nfoo 1a2b3c4:80"))
             {
                 Assert.Equal("2", await Run("add_proxies_from_url", "url", page.Url));
                 Assert.Equal("2", await Run("get_count_proxy"));

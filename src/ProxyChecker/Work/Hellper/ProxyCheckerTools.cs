@@ -42,9 +42,7 @@ namespace ProxyChecker.Work.Hellper
         /// <returns>число добавленных прокси</returns>
         public static int AddProxiesFromUrl(string url)
         {
-            // The dots are unescaped, so they match any character; for example "1a2b3c4:80" also
-            // fits.
-            return Plgn_ProxyChecker_Object._parserProxy.ParseProxyFromUrl(url: url, regExPattern: @"\d{1,3}.\d{1,3}.\d{1,3}.\d{1,3}:\d{1,5}");
+            return Plgn_ProxyChecker_Object._parserProxy.ParseProxyFromUrl(url: url, regExPattern: @"\d{1,3}\.\d{1,3}\.\d{1,3}\.\d{1,3}:\d{1,5}");
         }
         /// <summary>
         /// Очистка списка прокси
