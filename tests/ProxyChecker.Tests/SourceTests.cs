@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Threading.Tasks;
 using ProxyChecker.Properties;
@@ -16,6 +17,8 @@ namespace ProxyChecker.Tests
             using (var second = new LocalServer("203.0.113.3:1080"))
             {
                 var sources = Plgn_ProxyChecker_Object._parserData;
+                // A pattern that does not parse throws and leaves no source behind to be saved.
+                Assert.ThrowsAny<ArgumentException>(() => sources.AddSource(first.Url, "("));
                 sources.AddSource(first.Url, Pattern);
                 sources.AddSource(second.Url, Pattern);
                 sources.AddSource("", Pattern);

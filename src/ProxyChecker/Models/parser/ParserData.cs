@@ -41,11 +41,12 @@ namespace ProxyChecker.Models.parser
             if (sSrc == "" || sReg == "") return;
 
             var proxSrc = new ProxiesSource(sSrc, sReg);
-            _sourceList.Add(proxSrc);
 
             // Downloads and parses the page synchronously, and the result count is ignored. The
-            // source is kept even when the download fails.
+            // source is kept even when the download fails, but a pattern or address that throws
+            // leaves the list unchanged.
             Plgn_ProxyChecker_Object._parserProxy.ParseProxyFromUrl(sSrc, sReg);
+            _sourceList.Add(proxSrc);
 
 
             // Saving happens on every add, including each add made while loading, so settings are
