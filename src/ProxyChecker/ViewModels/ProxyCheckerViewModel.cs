@@ -178,9 +178,9 @@ namespace ProxyChecker.ViewModels
     {
       // && binds tighter than ||, so a proxy is rejected when only-anonymous is on and it is not
       // anonymous, or when the blacklist is on and its IP is listed. The blacklist lookup runs
-      // only if the anonymity test has not already rejected it.
+      // only if the anonymity test has not already rejected it, and finds nothing without a checker.
       if (IsChecked_Only_Anonym && !webProxy.isAnonym || IsChecked_Blacklist &&
-        Plgn_ProxyChecker_Object._CheckAlg.in_blacklist(webProxy.IP)) return false;
+        Plgn_ProxyChecker_Object._CheckAlg?.in_blacklist(webProxy.IP) == true) return false;
       // Any mode other than the localized allow text, including the empty default, maps to
       // "prohibit". The proxy's IP string is then passed unchanged to the port filter.
       string mode = selectedFilterPortMode == Resources.allow ? "allow" : "prohibit";
@@ -286,14 +286,14 @@ namespace ProxyChecker.ViewModels
         }
         
         /// <summary>
-        /// Order matters: the two checkbox values and ProxiesData's check settings are copied into
-        /// Settings.Default before Save writes them out.
+        /// Order matters: ProxiesData's check settings are copied into Settings.Default first, so
+        /// the two checkbox values written after them are the ones Save writes out.
         /// </summary>
         void SaveSettings()
         {
+            ProxiesData.SetCheckSettingsToProperties();
             Settings.Default.CheckPostConnect = ChbCheckPost;
             Settings.Default.CheckAnonymConnect = ChbCheckAnonym;
-            ProxiesData.SetCheckSettingsToProperties();
             Settings.Default.Save();
         }
 
