@@ -49,6 +49,11 @@ namespace ProxyChecker.Models.checker
         /// </summary>
         private readonly ConcurrentDictionary<string, byte> _blacklist = new ConcurrentDictionary<string, byte>();
 
+        /// <summary>
+        /// Taken by WriteToFile, so workers that find good proxies at once append one at a time.
+        /// </summary>
+        private static readonly object _fileLock = new object();
+
         public CheckProxy()
         {
             // The status lives on ProxiesData and is shared by every instance. Setting it to
@@ -56,10 +61,15 @@ namespace ProxyChecker.Models.checker
             ProxiesData.status = ProxiesData.Status.Stoped;
 
             // ContinueWith without options runs whether download_blacklist completes or throws, so
-            // BlacklistDownloaded fires in both cases. The exposed task is the continuation, so it
-            // completes only after the event handlers return.
-            Download_blacklist_task = Task.Run(action: download_blacklist).ContinueWith(_ =>
+            // BlacklistDownloaded fires in both cases, after an exception is logged. The exposed
+            // task is the continuation, so it completes only after the event handlers return.
+            Download_blacklist_task = Task.Run(action: download_blacklist).ContinueWith(task =>
             {
+                if (task.IsFaulted)
+                {
+                    LoggerHelper.LogError(exception: task.Exception, message: "failed to load the blacklist for proxychecker");
+                }
+
                 BlacklistDownloaded?.Invoke();
             });
         }
@@ -474,7 +484,7 @@ namespace ProxyChecker.Models.checker
                         // and adds it to BadProxies.
                         if (i == ProxiesData.iQuality - 1 || !is_fail)
                         {
-                            ProxiesData.iCheckedProxy++;
+                            Interlocked.Increment(ref ProxiesData.iCheckedProxy);
                             CheckedUpdate?.Invoke();
 
                             // A proxy that passed is bad-listed only when its IP is absent from
@@ -498,26 +508,29 @@ namespace ProxyChecker.Models.checker
         /// </summary>
         public bool WriteToFile(string path, string ip)
         {
-            try
+            lock (_fileLock)
             {
-                if (!File.Exists(path))
+                try
                 {
-                    File.Create(path).Dispose();
-                }
+                    if (!File.Exists(path))
+                    {
+                        File.Create(path).Dispose();
+                    }
 
-                if (File.ReadLines(path).Contains(ip))
+                    if (File.ReadLines(path).Contains(ip))
+                    {
+                        return false;
+                    }
+
+                    File.AppendAllText(path, ip + Environment.NewLine);
+                }
+                catch
                 {
                     return false;
                 }
 
-                File.AppendAllText(path, ip + Environment.NewLine);
+                return true;
             }
-            catch
-            {
-                return false;
-            }
-
-            return true;
         }
 
         private anonymity_level try_anonymous_check_async(string ip)

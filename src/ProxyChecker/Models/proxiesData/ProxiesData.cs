@@ -2,6 +2,7 @@ using ProxyChecker.Models.proxy;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using ProxyChecker.Properties;
@@ -54,7 +55,7 @@ namespace ProxyChecker.Models.proxiesData
         public static bool bCheckAnonymConnect { get; set; }
 
 
-        public static int iCheckedProxy { get; set; }
+        public static int iCheckedProxy;
 
         /// <summary>
         /// Defaults apply until SetCheckSettingsFromProperties overwrites them from saved settings.
@@ -138,8 +139,8 @@ namespace ProxyChecker.Models.proxiesData
 
         /// <summary>
         /// Keeps the first proxy seen for each IP and rebuilds Proxies from those; each dropped
-        /// duplicate is reported through RemoveProxyEvent. NextProxiesStack is not rebuilt, so
-        /// duplicates already pushed there can still be handed out.
+        /// duplicate is reported through RemoveProxyEvent and taken out of NextProxiesStack, so it
+        /// is not handed out.
         /// </summary>
         internal static void DedupeProxies()
         {
@@ -162,6 +163,9 @@ namespace ProxyChecker.Models.proxiesData
                 else
                     toCallEvent.Add(val);
             }
+
+            // Rebuilt bottom first, so the kept proxies are handed out in the same order as before.
+            NextProxiesStack = new ConcurrentStack<IXWebProxy>(NextProxiesStack.Reverse().Where(x => !toCallEvent.Any(d => ReferenceEquals(d, x))));
 
             foreach (var val in toCallEvent)
             {
