@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
+using XHEPluginsCommon.Tools;
 
 namespace ProxyChecker.Models.parser
 {
@@ -48,8 +49,8 @@ namespace ProxyChecker.Models.parser
         }
 
         /// <summary>
-        /// Returns 0 for a missing file. Any read error part way through keeps the count of lines
-        /// added so far.
+        /// Returns 0 for a missing file. Any read error part way through is logged and keeps the
+        /// count of lines added so far.
         /// </summary>
         public int LoadProxiesFromFile(string pathFile)
         {
@@ -73,9 +74,9 @@ namespace ProxyChecker.Models.parser
                 }
                 ProxiesData.DedupeProxies();
             }
-            catch (Exception)
+            catch (Exception exception)
             {
-                
+                LoggerHelper.LogError(exception: exception, message: $"failed to read the proxies for proxychecker from {pathFile}");
             }
 
             return count;
