@@ -165,7 +165,8 @@ namespace ProxyChecker.Models.proxiesData
             }
 
             // Rebuilt bottom first, so the kept proxies are handed out in the same order as before.
-            NextProxiesStack = new ConcurrentStack<IXWebProxy>(NextProxiesStack.Reverse().Where(x => !toCallEvent.Any(d => ReferenceEquals(d, x))));
+            // XWebProxy keeps reference equality, so Except drops just the dropped copies.
+            NextProxiesStack = new ConcurrentStack<IXWebProxy>(NextProxiesStack.Reverse().Except(toCallEvent));
 
             foreach (var val in toCallEvent)
             {
