@@ -123,7 +123,7 @@ namespace ProxyChecker.Models.checker
 
                 // Because of ConfigureAwait(false), the rest of this method, including
                 // CheckingFinished, may run on a pool thread.
-                await Task.WhenAll(ProxiesData.Tasks.Select(x => x.Item1)).ConfigureAwait(false);
+                await Task.WhenAll(ProxiesData.Tasks.Select(x => x.Task)).ConfigureAwait(false);
 
                 ProxiesData.SetStoped();
                 ProxiesData.Tasks.Clear();
@@ -148,7 +148,7 @@ namespace ProxyChecker.Models.checker
             var url = "https://www.ip2location.com/download/?" +
                       $"token=YOUR_IP2LOCATION_TOKEN&file={format}";
 
-            using (var webClient1 = new WebClient())
+            using (var webClient = new WebClient())
             {
                 if (Directory.Exists(CSV))
                 {
@@ -160,7 +160,7 @@ namespace ProxyChecker.Models.checker
                 {
                     // A failed download or extraction is swallowed and leaves no directory. The
                     // temp file is deleted either way after the try block.
-                    webClient1.DownloadFile(url, tempFilePath);
+                    webClient.DownloadFile(url, tempFilePath);
                     ZipFile.ExtractToDirectory(tempFilePath, CSV);
                 }
                 catch
@@ -309,12 +309,12 @@ namespace ProxyChecker.Models.checker
         {
             // Every stored entry holds the same source, so the first Cancel already signals all
             // workers.
-            foreach (var cts in ProxiesData.Tasks.Select(x => x.Item2))
+            foreach (var cts in ProxiesData.Tasks.Select(x => x.cts))
             {
                 cts.Cancel();
             }
 
-            await Task.WhenAll(ProxiesData.Tasks.Select(x => x.Item1));
+            await Task.WhenAll(ProxiesData.Tasks.Select(x => x.Task));
             ProxiesData.Tasks.Clear();
         }
 
@@ -387,8 +387,7 @@ namespace ProxyChecker.Models.checker
                             curProxy.StatusPing = statusCountry;
                         }
 
-                        var anonymityLevel = try_anonymous_check_async(ip: curProxy.IP.Split(':')[0]);
-                        curProxy.Anonym = anonymityLevel;
+                        curProxy.Anonym = try_anonymous_check(ip: curProxy.IP.Split(':')[0]);
 
                         // Returns null when no configured scheme reaches the test site, and that
                         // fails the attempt.
@@ -533,7 +532,7 @@ namespace ProxyChecker.Models.checker
             }
         }
 
-        private anonymity_level try_anonymous_check_async(string ip)
+        private anonymity_level try_anonymous_check(string ip)
         {
             // When there is no row or no proxy type, the result is the default anonymity_level
             // value.
@@ -550,8 +549,7 @@ namespace ProxyChecker.Models.checker
             {
                 var proxies = db.GetCollection<ProxyResultExtended>(name: "proxies");
 
-                var row = proxies.FindById(id: ip);
-                return row;
+                return proxies.FindById(id: ip);
             }
         }
 
@@ -646,12 +644,12 @@ namespace ProxyChecker.Models.checker
             // Schemes are tried in the order of TypeProxies, lowercased, with each one replacing
             // the scheme of the address built from ip. Any response from the test site accepts the
             // scheme, and only an exception or timeout rejects it.
-            foreach (var t in ProxiesData.TypeProxies.Select(x => x.ToLower()))
+            foreach (var scheme in ProxiesData.TypeProxies.Select(x => x.ToLower()))
             {
                 var proxy = new WebProxy();
                 var uriBuilder = new UriBuilder(uri: ip)
                 {
-                    Scheme = t
+                    Scheme = scheme
                 };
                 proxy.Address = uriBuilder.Uri;
 
