@@ -54,14 +54,14 @@ namespace ProxyChecker.Models.filters
                 if (long.TryParse(port, out var iPort))
                 {
 
-                    bool f = _filter_hs.Contains(iPort) || _filter_ranges.Any(x => iPort >= x.Item1 && iPort <= x.Item2);
+                    bool listed = _filter_hs.Contains(iPort) || _filter_ranges.Any(x => iPort >= x.Item1 && iPort <= x.Item2);
 
                     if (mode == "allow")
                     {
-                        return f;
+                        return listed;
                     }
 
-                    return !f;
+                    return !listed;
                 }
             }
 

@@ -79,25 +79,25 @@ namespace ProxyChecker.Models.parser
         /// </summary>
         private StringCollection ToStringCollection()
         {
-            StringCollection tmp = new StringCollection();
-            foreach(var i in _sourceList)
+            StringCollection collection = new StringCollection();
+            foreach(var source in _sourceList)
             {
-                tmp.Add(i.Source);
-                tmp.Add(i.Regex);
+                collection.Add(source.Source);
+                collection.Add(source.Regex);
             }
 
-            return tmp;
+            return collection;
         }
 
         public void LoadSourceList()
         {
-            StringCollection tmp = Settings.Default.SourceList;
-            if(tmp != null)
+            StringCollection saved = Settings.Default.SourceList;
+            if(saved != null)
             {
-                // Assumes an even count. An odd count would make tmp[i+1] throw on the last entry.
-                for(int i = 0; i < tmp.Count; i+=2)
+                // Assumes an even count. An odd count would make saved[i+1] throw on the last entry.
+                for(int i = 0; i < saved.Count; i+=2)
                 {
-                    AddSource(tmp[i], tmp[i+1]);
+                    AddSource(saved[i], saved[i+1]);
                 }
             }
         }

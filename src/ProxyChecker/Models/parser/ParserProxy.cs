@@ -19,7 +19,7 @@ namespace ProxyChecker.Models.parser
         /// Returns the number of regex matches, counted before deduplication, or 0 if the download
         /// fails with a WebException.
         /// </summary>
-        public int ParseProxyFromUrl(string uri, string regex_str)
+        public int ParseProxyFromUrl(string url, string regExPattern)
         {
 
             using (WebClient client = new WebClient())
@@ -28,14 +28,14 @@ namespace ProxyChecker.Models.parser
                 string html;
                 try
                 {
-                    html = client.DownloadString(uri);
+                    html = client.DownloadString(url);
                 }
                 catch (WebException)
                 {
                     return 0;
                 }
                 int count = 0;
-                foreach (Match m in Regex.Matches(html, regex_str))
+                foreach (Match m in Regex.Matches(html, regExPattern))
                 {
                     // Matches that fail the URI check are still counted, because AddProxy returns
                     // without reporting the rejection.

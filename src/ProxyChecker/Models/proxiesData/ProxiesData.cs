@@ -148,12 +148,12 @@ namespace ProxyChecker.Models.proxiesData
 
             // Snapshots the bag before it is replaced. Proxies added by other threads after this
             // point go into the old bag and are lost.
-            var props = Proxies.ToArray();
+            var snapshot = Proxies.ToArray();
 
             Proxies = new ConcurrentBag<IXWebProxy>();
-            var toCallEvent = new List<IXWebProxy>();
+            var dropped = new List<IXWebProxy>();
 
-            foreach (var val in props)
+            foreach (var val in snapshot)
             {
                 if (!hash.Contains(val)) 
                 { 
@@ -161,14 +161,14 @@ namespace ProxyChecker.Models.proxiesData
                     Proxies.Add(val);
                 }
                 else
-                    toCallEvent.Add(val);
+                    dropped.Add(val);
             }
 
             // Rebuilt bottom first, so the kept proxies are handed out in the same order as before.
             // XWebProxy keeps reference equality, so Except drops just the dropped copies.
-            NextProxiesStack = new ConcurrentStack<IXWebProxy>(NextProxiesStack.Reverse().Except(toCallEvent));
+            NextProxiesStack = new ConcurrentStack<IXWebProxy>(NextProxiesStack.Reverse().Except(dropped));
 
-            foreach (var val in toCallEvent)
+            foreach (var val in dropped)
             {
                 RemoveProxyEvent?.Invoke(val);   
             }
