@@ -61,9 +61,9 @@ namespace ProxyChecker.ViewModels
     public bool btnDelAllEnabled => ProxiesData.Proxies.Any() && ProxiesData.status == ProxiesData.Status.Stoped;
     public bool btnStartCheckEnabled => ProxiesData.status == ProxiesData.Status.Stoped && ProxiesData.Proxies.Any();
     //-------------------------------------------- constructors ------------------------------------------------------------
-    public ProxyCheckerViewModel(Plgn_ProxyChecker_Object objObject)
+    public ProxyCheckerViewModel(Plgn_ProxyChecker_Object plugin)
     {
-      _objObject = objObject;
+      _plugin = plugin;
       
 
      // Checker and parser subscriptions are skipped when their static instances are null, so the
@@ -613,7 +613,7 @@ public DelegateCommand Delete_all_sourcesCommand =>
 
 
     //-------------------------------------------- fields ---------------------------------------------------------------
-    private Plgn_ProxyChecker_Object _objObject;
+    private Plgn_ProxyChecker_Object _plugin;
     /// <summary>
     /// Holds the port rules that is_proxy_valid_by_filters tests against; update_filtered_proxy
     /// refreshes it from Filter_ports.
