@@ -50,9 +50,8 @@ namespace ProxyChecker.Work.Hellper
         /// <returns>true - успешно (но это не точно)</returns>
         public static bool ClearProxy()
         {
-            bool bRes = true;
             ProxiesData.dataClear();
-            return bRes;
+            return true;
         }
         /// <summary>
         /// Сохранение списка прокси
@@ -153,22 +152,20 @@ namespace ProxyChecker.Work.Hellper
         /// </summary>
         public static async Task<bool> Run()
         {
-            bool bRes = true;
             // The null-conditional yields a null task when no algorithm exists; awaiting it would
             // throw, hence the check below.
             var checkTask = Plgn_ProxyChecker_Object._CheckAlg?.StartCheck();
             if (checkTask != null)
                 await checkTask;
-            return bRes;
+            return true;
         }
         /// <summary>
         /// остановить проверку списка прокси
         /// </summary>
         public static bool Stop()
         {
-            bool bRes = true;
             Plgn_ProxyChecker_Object._CheckAlg?.StopCheck();
-            return bRes;
+            return true;
         }
         /// <summary>
         /// задать качество тестирования прокси (число проходов по списку прокси или другими словами сколько раз будет протестированно каждое прокси из списка)
@@ -192,11 +189,9 @@ namespace ProxyChecker.Work.Hellper
         /// <returns>true - если задал</returns>
         public static bool SetUserAgentString(string userAgent)
         {
-            bool bRes = true;
-
             ProxiesData.sUserAgent = userAgent;
 
-            return bRes;
+            return true;
         }
         /// <summary>
         /// Задать время подключения к прокси
@@ -271,15 +266,13 @@ namespace ProxyChecker.Work.Hellper
         /// <param name="path">полный путь</param>
         public static bool SetPathForGoodProxy([XHEPluginsCommon.Attributes.FilePath()] string path)
         {
-             bool bRes = true;
-
             // Stored as an absolute path so later writes do not depend on the working directory at
             // save time.
             path = System.IO.Path.GetFullPath(path);
 
             ProxiesData.sPathToFileFoGoodProxy = path;
 
-            return bRes;
+            return true;
         }
         /// <summary>
         /// Указать нужно ли сохранять хорошие прокси в заранее заданный файл
